@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Text.Unicode;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Media.Imaging;
+using System.Windows.Threading;
+using OpenCvSharp;
+using Microsoft.VisualBasic;
+using Point = OpenCvSharp.Point;
+using Window = System.Windows.Window;
+using WpfApp = System.Windows.Application;
+
+namespace みまもりカム;
+/// <summary>
+/// MainWindow.xaml の相互作用ロジック
+/// </summary>
+public partial class MainWindow : Window
+{
+
+    public static VideoCapture capture = new VideoCapture(0);
+    public static bool cameraMode = true;
+    private System.Windows.Threading.DispatcherTimer timer;
+    public static byte[] bytes = new byte[1024 * 512];
+    public static List<Mat> mats = new List<Mat>();
+    public static Mat img = new Mat();
+    public static int num = 14;
+
+    public static int ipaddr;
+    public static int port;
+    public static Config config;
+    public static int mode;
+    public static byte[]? toSend;
+    public static byte[]? toReceive;
+
+
+    public MainWindow()
+    {
+        InitializeComponent();
+        LoadConfig();
+        timer = new System.Windows.Threading.DispatcherTimer();
+        timer.Interval = TimeSpan.FromMilliseconds(40);
+        timer.Tick += (sender, e) =>
+        {
+            if (cameraMode)
+            {
+                capture.Read(img);
+                if (!img.Empty())
+                {
+                    mats.Add(img.Clone());
+                    if (mats.Count > num)
+                    {
+                        mats.RemoveAt(0);
+                    }
+                }
+            }
+            else
+            {
+                if (mats.Count > 0)
+                {
+                    img = mats[0];
+                    mats.RemoveAt(0);
+                }
+                else
+                {
+                    cameraMode = true;
+                    LableGetCount();
+                }
+            }
+
+            var stream = img.ToMemoryStream(".bmp");
+            image.Source = BitmapFrame.Create(stream);
+        };
+        timer.Start();
+        mode = 1;
+        if (mode == 0)
+        {
+            LableGetCount();
+        }
+        else
+        {
+            ServerStart();
+        }
+    }
+    private void LabelRecordCount(Object sender, RoutedEventArgs e)
+    {
+        cameraMode = false;
+    }
+
+    private void LableGetCount()
+    {
+        if (mats.Count == 0)
+        {
+            return;
+        }
+        var matAvg = BaseMat();
+        var mat = new Mat(mats[0].Size(), MatType.CV_16UC3, new Scalar(0, 0, 0));
+        Cv2.Absdiff(mats[0], matAvg, mat);
+        Cv2.CvtColor(mat, mat, ColorConversionCodes.BGR2GRAY);
+        Cv2.Threshold(mat, mat, 128, 255.0, ThresholdTypes.Otsu);
+        mat.GetArray(out byte[] buff);
+        var count = 0;
+        foreach (var b in buff)
+        {
+            if (b == 0)
+            {
+                count++;
+            }
+        }
+        count = count / 1000;
+        if (MainWindow.mode == 0)
+        {
+            this.label.Content = $"{count}人";
+        }
+        else
+        {
+            toSend = intToBytes(count);
+            MainWindow.setUp(MainWindow.toSend);
+        }
+    }
+
+    private Mat BaseMat()
+    {
+        var matAvg = mats[0].Clone();
+        for (var n = 0; n < mats.Count; n++)
+        {
+            Cv2.AddWeighted(mats[n], (1.0 / mats.Count), matAvg, 1.0 - 1.0 / mats.Count, 0, matAvg);
+        }
+        return matAvg;
+    }
+
+    public static byte[] intToBytes(int value)
+    {
+        byte[] bytes = BitConverter.GetBytes(value);
+
+        // リトルエンディアンの場合は逆順にする
+        if (BitConverter.IsLittleEndian)
+        {
+            Array.Reverse(bytes);
+        }
+
+        return bytes;
+    }
+
+    //server用
+    public async Task ServerStart()
+    {
+
+        var ep = new IPEndPoint(IPAddress.Any, port);
+        IPEndPoint? remoteIP = null;
+        var sendIP = new IPEndPoint(IPAddress.Broadcast, port);
+
+        var listener = new UdpClient(config.port);
+
+        UdpClient UDPclient = new UdpClient();
+
+        void ServerUDP()
+        {
+            while (true)
+            {
+                toReceive = listener.Receive(ref remoteIP);
+                if (toReceive.Length >= 0)
+                {
+                    UDPclient.Send(toReceive, toReceive.Length, sendIP);
+                    System.Console.WriteLine(Encoding.ASCII.GetString(toReceive, 0, toReceive.Length));
+                }
+                else
+                {
+                    return;
+                }
+            }
+        }
+        await Task.Run(() => ServerUDP());
+
+
+
+    }
+
+    const string CONFIG_PATH = "option.json";
+
+    public void ConfigClient(string[] args)
+    {
+        Config config = new Config();
+        JsonSerializerOptions options = new JsonSerializerOptions
+        {
+
+            Encoder = JavaScriptEncoder.Create(UnicodeRanges.All),
+            WriteIndented = true,
+        };
+
+        ipaddr = 255;
+        port = 201;
+        mode = 0;
+        config.ipaddr = ipaddr;
+        config.port = port;
+        config.mode = mode;
+        string jsonString = JsonSerializer.Serialize(config, options);
+
+
+        using FileStream stream = new FileStream(CONFIG_PATH, FileMode.Create);
+        using StreamWriter writer = new StreamWriter(stream);
+        writer.WriteLine(jsonString);
+
+    }
+    public Config? LoadConfig()
+    {
+        JsonSerializerOptions options = new JsonSerializerOptions
+        {
+
+            Encoder = JavaScriptEncoder.Create(UnicodeRanges.All),
+            ReadCommentHandling = JsonCommentHandling.Skip,
+        };
+
+        try
+        {
+            using FileStream openStream = new FileStream(CONFIG_PATH, FileMode.Open);
+            config = JsonSerializer.Deserialize<Config>(openStream, options);
+            return config;
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+
+
+
+    }
+    //client用
+    const string HOST = "192.168.1.1";
+    const int PORT = 201;
+
+
+    public static async Task setUp(byte[]? bytes)
+    {
+
+        var udpClient = new UdpClient();
+        udpClient.Connect(HOST, PORT);
+        await udpClient.SendAsync(bytes, bytes.Length);
+
+        UdpReceiveResult receiveRes = await udpClient.ReceiveAsync();
+        string receivedText = Encoding.UTF8.GetString(receiveRes.Buffer);
+        Console.WriteLine(receivedText);
+    }
+
+}
