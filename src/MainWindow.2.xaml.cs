@@ -26,7 +26,6 @@ namespace みまもりカム;
 public partial class MainWindow : Window
 {
 
-    public static VideoCapture capture = new VideoCapture(0);
     public static bool cameraMode = true;
     private System.Windows.Threading.DispatcherTimer timer;
     public static byte[] bytes = new byte[1024 * 512];
@@ -42,17 +41,24 @@ public partial class MainWindow : Window
     public static byte[]? toReceive;
 
 
-    public MainWindow()
+    /// <summary>
+    /// 人数カウントの準備。MainWindow のコンストラクターから呼ばれる
+    /// </summary>
+    private void InitializeCounter()
     {
-        InitializeComponent();
-        LoadConfig();
+        if (LoadConfig() == null)
+        {
+            // option.json が無いときは既定値で作成して読み直す
+            ConfigClient(null);
+            LoadConfig();
+        }
         timer = new System.Windows.Threading.DispatcherTimer();
         timer.Interval = TimeSpan.FromMilliseconds(40);
         timer.Tick += (sender, e) =>
         {
             if (cameraMode)
             {
-                capture.Read(img);
+                // img はワーカーが渡した最新フレーム
                 if (!img.Empty())
                 {
                     mats.Add(img.Clone());
@@ -76,11 +82,14 @@ public partial class MainWindow : Window
                 }
             }
 
+            if (img.Empty())
+            {
+                return; // まだフレームが無い
+            }
             var stream = img.ToMemoryStream(".bmp");
-            image.Source = BitmapFrame.Create(stream);
+            Image.Source = BitmapFrame.Create(stream);
         };
         timer.Start();
-        mode = 1;
         if (mode == 0)
         {
             LableGetCount();
@@ -92,6 +101,8 @@ public partial class MainWindow : Window
     }
     private void LabelRecordCount(Object sender, RoutedEventArgs e)
     {
+        // 再生でバッファが空になる前に数える
+        LableGetCount();
         cameraMode = false;
     }
 
@@ -223,6 +234,9 @@ public partial class MainWindow : Window
         {
             using FileStream openStream = new FileStream(CONFIG_PATH, FileMode.Open);
             config = JsonSerializer.Deserialize<Config>(openStream, options);
+            ipaddr = config.ipaddr;
+            port = config.port;
+            mode = config.mode;
             return config;
         }
         catch (Exception)

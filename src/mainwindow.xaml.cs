@@ -68,6 +68,8 @@ public partial class MainWindow : Window
 
             MenuItemHeader.Background = new SolidColorBrush(Colors.White);
             MenuItemHeader.Foreground = new SolidColorBrush(Colors.Black);
+
+            label.Foreground = new SolidColorBrush(Colors.Black);
         }
         else
         {
@@ -79,6 +81,8 @@ public partial class MainWindow : Window
 
             MenuItemHeader.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1E1E1E"));
             MenuItemHeader.Foreground = new SolidColorBrush(Colors.LightGray);
+
+            label.Foreground = new SolidColorBrush(Colors.LightGray);
         }
 
         // Camera index comes from settings, default 0. If it fails to open, the loop keeps running
@@ -96,6 +100,9 @@ public partial class MainWindow : Window
             fpsWatch.Start();
             frameCount = 0;
         }
+
+        // 人数カウント（MainWindow.2.xaml.cs）
+        InitializeCounter();
     }
 
     /// <summary>
@@ -140,7 +147,13 @@ public partial class MainWindow : Window
                         // pile up in the queue.
                         Dispatcher.Invoke(() =>
                         {
-                            Image.Source = BitmapImage2BitmapSource(bitmapImage); // 表示用 BitmapSource
+                            // While the counter replays its frames, the timer shows them instead.
+                            if (cameraMode)
+                            {
+                                // Hands the frame to the counter's timer, which also runs on the UI thread.
+                                mat.CopyTo(img);
+                                Image.Source = BitmapImage2BitmapSource(bitmapImage); // 表示用 BitmapSource
+                            }
 
                             Image.Height = Properties.Settings.Default.ResolutionHeight;
                             Image.Width = Properties.Settings.Default.ResolutionWidth;
@@ -284,6 +297,20 @@ public partial class MainWindow : Window
         // Needed for the CenterOwner start location of the about window.
         aboutWindow.Owner = this; // 親ウインドウを設定
         aboutWindow.ShowDialog(); // モーダル表示
+    }
+
+    /// <summary>
+    /// Stores the window position and ends the worker loop when the window closes, by its close
+    /// button or by 終了.
+    /// </summary>
+    /// <param name="sender"></param>
+    /// <param name="e"></param>
+    private void AppWindow_Closing(object sender, CancelEventArgs e)
+    {
+        Properties.Settings.Default.Left = Left;
+        Properties.Settings.Default.Top = Top;
+        Properties.Settings.Default.Save();
+        isWorking = false;
     }
 
     /// <summary>

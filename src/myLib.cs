@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using OpenCvSharp;
-using OpenCvSharp.Blob;
 using OpenCvSharp.Extensions;
 
 namespace みまもりカム;
@@ -15,12 +14,12 @@ public static class MatExtensions
 
         ext = "." + ext.TrimStart('.');
 
-        return src.ToMemoryStream();
+        return src.ToMemoryStream(ext, prms ?? []);
     }
     public static bool ImEncodeShim(string ext, Mat src, out byte[] buf, ImageEncodingParam[]? prms = null)
     {
         buf = null;
-        var ms = src.ToMemoryStream(ext, prms);
+        var ms = ToMemoryStream(src, ext, prms);
         buf = ms.ToArray();
         return buf != null; // 空配列は「成功」とみなす
     }
