@@ -25,6 +25,18 @@ public class MatExtensionsTests
     }
 
     [Fact]
+    public void PassesTheEncodingParameters()
+    {
+        using var mat = new Mat(32, 32, MatType.CV_8UC3);
+        Cv2.Randu(mat, Scalar.All(0), Scalar.All(255));
+
+        var low = MatExtensions.ToMemoryStream(mat, "jpg", [new(ImwriteFlags.JpegQuality, 10)]).Length;
+        var high = MatExtensions.ToMemoryStream(mat, "jpg", [new(ImwriteFlags.JpegQuality, 100)]).Length;
+
+        Assert.True(low < high);
+    }
+
+    [Fact]
     public void NullMatThrows()
     {
         Assert.Throws<ArgumentNullException>(() => MatExtensions.ToMemoryStream(null, "png"));
