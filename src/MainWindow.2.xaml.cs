@@ -64,6 +64,7 @@ public partial class MainWindow : Window
                     mats.Add(img.Clone());
                     if (mats.Count > num)
                     {
+                        mats[0].Dispose();
                         mats.RemoveAt(0);
                     }
                 }
@@ -121,7 +122,7 @@ public partial class MainWindow : Window
         var count = 0;
         foreach (var b in buff)
         {
-            if (b == 0)
+            if (b != 0)
             {
                 count++;
             }
@@ -172,12 +173,18 @@ public partial class MainWindow : Window
         var listener = new UdpClient(config.port);
 
         UdpClient UDPclient = new UdpClient();
+        UDPclient.EnableBroadcast = true;
 
         void ServerUDP()
         {
             while (true)
             {
                 toReceive = listener.Receive(ref remoteIP);
+                // 自分が送った一斉送信も届くので、送り直さない
+                if (remoteIP.Port == (UDPclient.Client.LocalEndPoint as IPEndPoint)?.Port)
+                {
+                    continue;
+                }
                 if (toReceive.Length >= 0)
                 {
                     UDPclient.Send(toReceive, toReceive.Length, sendIP);

@@ -141,12 +141,15 @@ public partial class MainWindow : Window
 
                     try
                     {
+                        var previous = bitmapImage;
                         // Kept in a field so SaveImage_Click can save the latest frame.
                         bitmapImage = mat.ToBitmap(); // System.Drawing.Bitmap
                         // Invoke blocks the worker until the UI update finishes, so frames do not
                         // pile up in the queue.
                         Dispatcher.Invoke(() =>
                         {
+                            // Freed on the UI thread, where SaveImage_Click copies the field.
+                            previous?.Dispose();
                             // While the counter replays its frames, the timer shows them instead.
                             if (cameraMode)
                             {
