@@ -101,7 +101,7 @@ public partial class MainWindow : Window
             frameCount = 0;
         }
 
-        // 人数カウント（MainWindow.2.xaml.cs）
+        // 人数カウント（MainWindow.PeopleCounter.cs）
         InitializeCounter();
     }
 
