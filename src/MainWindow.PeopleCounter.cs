@@ -31,7 +31,7 @@ public partial class MainWindow : Window
     public static byte[] bytes = new byte[1024 * 512];
     public static List<Mat> mats = new List<Mat>();
     public static Mat img = new Mat();
-    public static int num = 14;
+    public static int maxFrames = 14;
 
     public static int ipaddr;
     public static int port;
@@ -62,7 +62,7 @@ public partial class MainWindow : Window
                 if (!img.Empty())
                 {
                     mats.Add(img.Clone());
-                    if (mats.Count > num)
+                    if (mats.Count > maxFrames)
                     {
                         mats[0].Dispose();
                         mats.RemoveAt(0);
@@ -79,7 +79,7 @@ public partial class MainWindow : Window
                 else
                 {
                     cameraMode = true;
-                    LableGetCount();
+                    LabelGetCount();
                 }
             }
 
@@ -93,7 +93,7 @@ public partial class MainWindow : Window
         timer.Start();
         if (mode == 0)
         {
-            LableGetCount();
+            LabelGetCount();
         }
         else
         {
@@ -103,11 +103,11 @@ public partial class MainWindow : Window
     private void LabelRecordCount(Object sender, RoutedEventArgs e)
     {
         // 再生でバッファが空になる前に数える
-        LableGetCount();
+        LabelGetCount();
         cameraMode = false;
     }
 
-    private void LableGetCount()
+    private void LabelGetCount()
     {
         if (mats.Count == 0)
         {

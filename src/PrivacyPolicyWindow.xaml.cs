@@ -19,16 +19,16 @@ public partial class PrivacyPolicyWindow : Window
         // when the window is built.
         if (Properties.Settings.Default.Theme == "0")
         {
-            PrivacryPolicyAppWindow.Background = new SolidColorBrush(Colors.White);
-            PrivacryPolicyAppWindow.Foreground = new SolidColorBrush(Colors.Black);
+            PrivacyPolicyAppWindow.Background = new SolidColorBrush(Colors.White);
+            PrivacyPolicyAppWindow.Foreground = new SolidColorBrush(Colors.Black);
 
             textDescription.Background = new SolidColorBrush(Colors.White);
             textDescription.Foreground = new SolidColorBrush(Colors.Black);
         }
         else
         {
-            PrivacryPolicyAppWindow.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1E1E1E"));
-            PrivacryPolicyAppWindow.Foreground = new SolidColorBrush(Colors.LightGray);
+            PrivacyPolicyAppWindow.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1E1E1E"));
+            PrivacyPolicyAppWindow.Foreground = new SolidColorBrush(Colors.LightGray);
 
             textDescription.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#1E1E1E"));
             textDescription.Foreground = new SolidColorBrush(Colors.LightGray);
