@@ -3,21 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using System.Text.Unicode;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using OpenCvSharp;
-using Microsoft.VisualBasic;
 using Point = OpenCvSharp.Point;
 using Window = System.Windows.Window;
-using WpfApp = System.Windows.Application;
 
 namespace みまもりカム;
 /// <summary>
@@ -27,7 +23,7 @@ public partial class MainWindow : Window
 {
 
     public static bool cameraMode = true;
-    private System.Windows.Threading.DispatcherTimer timer;
+    private DispatcherTimer timer;
     public static byte[] bytes = new byte[1024 * 512];
     public static List<Mat> mats = new List<Mat>();
     public static Mat img = new Mat();
@@ -52,7 +48,7 @@ public partial class MainWindow : Window
             ConfigClient(null);
             LoadConfig();
         }
-        timer = new System.Windows.Threading.DispatcherTimer();
+        timer = new DispatcherTimer();
         timer.Interval = TimeSpan.FromMilliseconds(40);
         timer.Tick += (sender, e) =>
         {
@@ -100,7 +96,7 @@ public partial class MainWindow : Window
             ServerStart();
         }
     }
-    private void LabelRecordCount(Object sender, RoutedEventArgs e)
+    private void LabelRecordCount(object sender, RoutedEventArgs e)
     {
         // 再生でバッファが空になる前に数える
         LabelGetCount();
@@ -128,14 +124,14 @@ public partial class MainWindow : Window
             }
         }
         count = count / 1000;
-        if (MainWindow.mode == 0)
+        if (mode == 0)
         {
             this.label.Content = $"{count}人";
         }
         else
         {
             toSend = intToBytes(count);
-            MainWindow.setUp(MainWindow.toSend);
+            setUp(toSend);
         }
     }
 
@@ -166,7 +162,6 @@ public partial class MainWindow : Window
     public async Task ServerStart()
     {
 
-        var ep = new IPEndPoint(IPAddress.Any, port);
         IPEndPoint? remoteIP = null;
         var sendIP = new IPEndPoint(IPAddress.Broadcast, port);
 

@@ -29,7 +29,6 @@ public partial class MainWindow : Window
     /// </summary>
     private readonly BackgroundWorker worker = new BackgroundWorker();
     private VideoCapture cap; // カメラキャプチャ
-    // 1. 配置・フィールド定義
     private Bitmap bitmapImage; // 取り込んだイメージを格納
     private Stopwatch fpsWatch = new();
     private int frameCount;
@@ -166,7 +165,7 @@ public partial class MainWindow : Window
                             // 1.0 s shows "FPS: 28". The 30 ms sleep keeps it at about 33 or less.
                             if (fpsWatch.ElapsedMilliseconds >= 1000)
                             {
-                                // ここで FPS を表示する UI を更新する例を示す
+                                // FPS を表示する
                                 FpsText.Text = $"FPS: {frameCount}";
                                 frameCount = 0;
                                 fpsWatch.Restart();
@@ -274,7 +273,7 @@ public partial class MainWindow : Window
     {
         // Modal. A theme change reaches this window only after a restart, since its colors are set
         // in the constructor.
-        var settingsWindow = new SettingsWindow(new System.Windows.Controls.TextBox()).ShowDialog();
+        new SettingsWindow(new System.Windows.Controls.TextBox()).ShowDialog();
     }
 
     /// <summary>
@@ -285,7 +284,7 @@ public partial class MainWindow : Window
     /// <param name="e"></param>
     private void PrivacyPolicyButton_Click(object sender, RoutedEventArgs e)
     {
-        var privacyPolicyWindow = new PrivacyPolicyWindow().ShowDialog();
+        new PrivacyPolicyWindow().ShowDialog();
     }
 
     /// <summary>

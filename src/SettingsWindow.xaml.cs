@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ComboBox = System.Windows.Controls.ComboBox;
 using TextBox = System.Windows.Controls.TextBox;
 
 namespace みまもりカム;
@@ -114,7 +113,7 @@ public partial class SettingsWindow : Window
                         if (Properties.Settings.Default.Theme == "0")
                         {
                             comboBoxItem.Foreground = new SolidColorBrush(Colors.Black);
-                            comboBoxItem.Background = new System.Windows.Media.SolidColorBrush(Colors.White);
+                            comboBoxItem.Background = new SolidColorBrush(Colors.White);
                         }
                         else
                         {

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Net.Sockets;
 using OpenCvSharp;
-using OpenCvSharp.Extensions;
 
 namespace みまもりカム;
 public static class MatExtensions
@@ -18,7 +16,6 @@ public static class MatExtensions
     }
     public static bool ImEncodeShim(string ext, Mat src, out byte[] buf, ImageEncodingParam[]? prms = null)
     {
-        buf = null;
         var ms = ToMemoryStream(src, ext, prms);
         buf = ms.ToArray();
         return buf != null; // 空配列は「成功」とみなす
